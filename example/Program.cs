@@ -1,12 +1,11 @@
 using System;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Publishing;
-using Microsoft.SharePoint.Publishing.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
 namespace welvizo.tvshowschedulesite
 {
-    // Plays SharePoint's part on the in-memory stand-in: builds a schedule site, then runs each argument as a step.
+    // Plays SharePoint's part: builds a schedule site, then runs each argument as a step.
     public static class Program
     {
         public static void Main(string[] args)
@@ -14,10 +13,9 @@ namespace welvizo.tvshowschedulesite
             SPWeb web = new SPSite("http://localhost/").RootWeb;
             web.ListTemplates["Schedule"] = new SPListTemplate { Type = (SPListTemplateType)10001 };
             SPList list = web.Lists["Schedule"] = new SPList(web);
-            foreach (string field in new[] { "Title", "Season_x0020_Number", "Episode_x0020_Number", "Air_x0020_Date" })
-                list.Fields[field] = new SPField();
+            list.Fields["Title"] = new SPField();
             PublishingWeb pweb = PublishingWeb.GetPublishingWeb(web);
-            pweb.SetAvailablePageLayouts(new[] { new PageLayout { Title = "Article Page" }, new PageLayout { Title = "Blank Web Part Page" } }, false);
+            pweb.SetAvailablePageLayouts(new[] { new PageLayout { Title = "Blank Web Part Page" } }, false);
             SPFeatureReceiverProperties feature = new SPFeatureReceiverProperties { Feature = new SPFeature { Parent = web } };
 
             foreach (string arg in args)
@@ -36,13 +34,13 @@ namespace welvizo.tvshowschedulesite
                     item["Season_x0020_Number"] = values[1];
                     item["Episode_x0020_Number"] = values[2];
                     item.Update();
-                    name = "Pages/" + values[0] + "-s" + values[1] + "e" + values[2] + ".aspx";
+                    name = "Pages/" + System.Text.RegularExpressions.Regex.Replace(values[0] + "-s" + values[1] + "e" + values[2], "[~\"#%&*:<>?/\\\\{|}]", "") + ".aspx";
                     SPFile page = web.GetFile(name);
                     Console.WriteLine(page.Exists ? $"  {name}: {page.Level}, title {page.Item["Title"]}, layout {page.Item["PublishingPageLayout"]}" : $"  {name}: no page");
                 }
                 var parts = web.GetFile(name).GetLimitedWebPartManager(PersonalizationScope.Shared).WebParts;
-                foreach (ContentByQueryWebPart part in parts)
-                    Console.WriteLine($"  web part \"{part.Title}\" on {name}: ServerTemplate {part.ServerTemplate}, ItemStyle {part.ItemStyle}, FilterValue1 {part.FilterValue1}");
+                foreach (WebPart part in parts)
+                    Console.WriteLine($"  web part \"{part.Title}\" on {name}");
                 if (name == "default.aspx")
                     Console.WriteLine($"  {parts.Count} web parts, {list.EventReceivers.Count} event receivers; navigation: UseShared {web.Navigation.UseShared}, InheritGlobal {pweb.InheritGlobalNavigation}, "
                         + $"IncludePages {pweb.IncludePagesInNavigation}, IncludeSubSites {pweb.IncludeSubSitesInNavigation}, ShowSiblings {pweb.NavigationShowSiblings}, InheritCurrent {pweb.InheritCurrentNavigation}");

@@ -9,6 +9,7 @@ using Microsoft.SharePoint.Publishing.WebControls;
 using Microsoft.SharePoint.WebPartPages;
 using System.Web.UI.WebControls.WebParts;
 using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace welvizo.tvshowschedulesite
 {
@@ -27,6 +28,7 @@ namespace welvizo.tvshowschedulesite
             string theseason = ((thisitem)["Season_x0020_Number"]).ToString();
             string theepisode = ((thisitem)["Episode_x0020_Number"]).ToString();
             string pagename = show + "-s" + theseason + "e" + theepisode;
+            pagename = Regex.Replace(pagename, "[~\"#%&*:<>?/\\\\{|}]", "");
             string cweb = "Schedule";
             string clist = "Schedule";
             string cstyle = "Schedule";
@@ -50,6 +52,9 @@ namespace welvizo.tvshowschedulesite
                     if (templayout.Title == "Blank Web Part Page")
                         ppl = templayout;
                 }
+
+                if (thisweb.GetFile("Pages/" + pagename + ".aspx").Exists)
+                    return;
 
                 //Add page
                 PublishingPage page = ppc.Add(pagename + ".aspx", ppl);

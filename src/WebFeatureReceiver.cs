@@ -25,7 +25,7 @@ namespace welvizo.tvshowschedulesite
         {
             using (SPSite thissite = new SPSite("http://schedule-host.example/"))
             {
-                using (SPWeb thisweb = properties.Feature.Parent as SPWeb)
+                SPWeb thisweb = properties.Feature.Parent as SPWeb;
                 {
                     //Get the SPFile class for the page
                     SPFile scheduleFile = thisweb.GetFile(thisweb.Url + "/default.aspx");
@@ -52,6 +52,7 @@ namespace welvizo.tvshowschedulesite
 
                     //Add the CQWP to the page
                     wpm.AddWebPart(scheduleCQWP, "Right", 0);
+                    wpm.Dispose();
 
                     if (!(thisweb.Lists["Schedule"].EventReceivers.Count > 0))
                     {
@@ -83,7 +84,7 @@ namespace welvizo.tvshowschedulesite
         public override void FeatureDeactivating(SPFeatureReceiverProperties properties)
         {
 
-            using (SPWeb thisweb = properties.Feature.Parent as SPWeb)
+            SPWeb thisweb = properties.Feature.Parent as SPWeb;
             {
                 //Get the SPFile class for the page
                 SPFile scheduleFile = thisweb.GetFile(thisweb.Url + "/default.aspx");
@@ -92,11 +93,14 @@ namespace welvizo.tvshowschedulesite
                 SPLimitedWebPartManager wpm = scheduleFile.GetLimitedWebPartManager(PersonalizationScope.Shared);
                 for (int i = wpm.WebParts.Count - 1; i >= 0; i--)
                 {
-                    wpm.DeleteWebPart(wpm.WebParts[i]);
+                    if (wpm.WebParts[i].Title == "Schedule")
+                        wpm.DeleteWebPart(wpm.WebParts[i]);
                 }
+                wpm.Dispose();
                 for (int j = thisweb.Lists["Schedule"].EventReceivers.Count - 1; j >= 0; j--)
                 {
-                    thisweb.Lists["Schedule"].EventReceivers[j].Delete();
+                    if (thisweb.Lists["Schedule"].EventReceivers[j].Class == typeof(ScheduleListEventReceiver).FullName)
+                        thisweb.Lists["Schedule"].EventReceivers[j].Delete();
                 }
             }
         }

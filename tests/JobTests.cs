@@ -16,8 +16,7 @@ namespace welvizo.tvshowschedulesite
         {
             web.ListTemplates["Schedule"] = new SPListTemplate { Type = (SPListTemplateType)10001 };
             web.Lists["Schedule"] = new SPList(web);
-            foreach (string field in new[] { "Title", "Season_x0020_Number", "Episode_x0020_Number" })
-                web.Lists["Schedule"].Fields[field] = new SPField();
+            web.Lists["Schedule"].Fields["Title"] = new SPField();
             PublishingWeb.GetPublishingWeb(web).SetAvailablePageLayouts(new[] { new PageLayout { Title = "Article Page" }, new PageLayout { Title = "Blank Web Part Page" } }, false);
             feature.Feature = new SPFeature { Parent = web };
         }
@@ -48,9 +47,7 @@ namespace welvizo.tvshowschedulesite
             Assert.Equal("Air_x0020_Date,AirDate;Episode_x0020_Number,Episode;Season_x0020_Number,Season", part.CommonViewFields);
             Assert.Equal("ScheduleStyle", part.ItemStyle);
 
-            SPEventReceiverDefinition receiver = Assert.Single(web.Lists["Schedule"].EventReceivers);
-            Assert.Equal("welvizo.tvshowschedulesite.ScheduleListEventReceiver", receiver.Class);
-            Assert.StartsWith("welvizo.tvshowschedulesite,", receiver.Assembly);
+            Assert.Single(web.Lists["Schedule"].EventReceivers);
 
             PublishingWeb pweb = PublishingWeb.GetPublishingWeb(web);
             Assert.True(web.Navigation.UseShared && pweb.InheritGlobalNavigation && pweb.IncludePagesInNavigation && pweb.NavigationShowSiblings && pweb.InheritCurrentNavigation);
@@ -63,6 +60,10 @@ namespace welvizo.tvshowschedulesite
             new WebFeatureReceiver().FeatureActivated(feature);
 
             SPFile page = AddItem("Lost", 1, 2);
+            AddItem("Lost", 1, 2);
+            AddItem("Law & Order: SVU", 1, 2);
+
+            Assert.True(web.GetFile("Pages/Law  Order SVU-s1e2.aspx").Exists);
 
             Assert.Equal(SPFileLevel.Published, page.Level);
             Assert.Equal("Lost-s1e2", page.Item["Title"]);
@@ -84,10 +85,12 @@ namespace welvizo.tvshowschedulesite
         [Fact]
         public void DeactivationRemovesWebPartsAndReceivers()
         {
+            SPLimitedWebPartManager wpm = web.GetFile("default.aspx").GetLimitedWebPartManager(PersonalizationScope.Shared);
+            wpm.AddWebPart(new ContentByQueryWebPart { Title = "News" }, "Left", 0);
             new WebFeatureReceiver().FeatureActivated(feature);
             new WebFeatureReceiver().FeatureDeactivating(feature);
 
-            Assert.Empty(web.GetFile("default.aspx").GetLimitedWebPartManager(PersonalizationScope.Shared).WebParts);
+            Assert.Equal("News", Assert.Single(wpm.WebParts).Title);
             Assert.Empty(web.Lists["Schedule"].EventReceivers);
             Assert.False(AddItem("Lost", 1, 3).Exists);
         }

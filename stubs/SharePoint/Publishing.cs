@@ -14,7 +14,6 @@ namespace Microsoft.SharePoint.Publishing
         public bool NavigationShowSiblings { get; set; }
         public bool InheritCurrentNavigation { get; set; }
 
-        // One publishing web per web.
         public static PublishingWeb GetPublishingWeb(SPWeb web) => web.PublishingWeb ?? (web.PublishingWeb = new PublishingWeb { web = web });
 
         public PageLayout[] GetAvailablePageLayouts() => availablePageLayouts;
@@ -43,6 +42,8 @@ namespace Microsoft.SharePoint.Publishing
         // Makes the checked out page Pages/name, its list item recording the layout's title.
         public PublishingPage Add(string name, PageLayout layout)
         {
+            if (name.IndexOfAny("~\"#%&*:<>?/\\{|}".ToCharArray()) >= 0)
+                throw new System.ArgumentException(name);
             SPFile file = web.GetFile("Pages/" + name);
             file.Exists = true;
             file.CheckOut();

@@ -61,7 +61,6 @@ namespace Microsoft.SharePoint
         public SPListTemplateCollection ListTemplates { get; } = new SPListTemplateCollection();
         public SPNavigation Navigation { get; } = new SPNavigation();
 
-        // The same file for a web-relative url and for one that starts with the web's Url.
         public SPFile GetFile(string url)
         {
             if (url.StartsWith(Url + "/"))

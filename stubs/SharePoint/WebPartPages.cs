@@ -13,7 +13,7 @@ namespace Microsoft.SharePoint.WebPartPages
 
         public void AddWebPart(WebPart webPart, string zoneId, int zoneIndex)
         {
-            file.WebParts.Insert(Math.Min(zoneIndex, file.WebParts.Count), webPart);
+            file.WebParts.Insert(zoneIndex, webPart);
             file.Zones[webPart] = zoneId;
         }
 
