@@ -29,16 +29,13 @@ namespace welvizo.tvshowschedulesite
             string theepisode = ((thisitem)["Episode_x0020_Number"]).ToString();
             string pagename = show + "-s" + theseason + "e" + theepisode;
             pagename = Regex.Replace(pagename, "[~\"#%&*:<>?/\\\\{|}]", "");
-            string cweb = "Schedule";
-            string clist = "Schedule";
-            string cstyle = "Schedule";
             using (SPWeb thisweb = properties.OpenWeb())
             {
                 //Get PublishingWeb
                 PublishingWeb pw = PublishingWeb.GetPublishingWeb(thisweb);
                 //Get list template
                 SPListTemplateCollection scheduleTemplate = thisweb.Site.RootWeb.ListTemplates;
-                SPListTemplate scheduleList = scheduleTemplate[cweb];
+                SPListTemplate scheduleList = scheduleTemplate["Schedule"];
 
                 //Get publishing pages
                 PublishingPageCollection ppc = pw.GetPublishingPages();
@@ -58,14 +55,13 @@ namespace welvizo.tvshowschedulesite
 
                 //Add page
                 PublishingPage page = ppc.Add(pagename + ".aspx", ppl);
-                string val = "Page created";
 
                 //Write title to list item
-                ((Microsoft.SharePoint.Publishing.ScheduledItem)page).ListItem["Title"] = pagename;
-                ((Microsoft.SharePoint.Publishing.ScheduledItem)page).ListItem.Update();
+                page.ListItem["Title"] = pagename;
+                page.ListItem.Update();
 
                 //Push out page
-                page.CheckIn(val);
+                page.CheckIn("Page created");
 
                 SPFile schedulepage = thisweb.GetFile("Pages/" + pagename + ".aspx");
                 if (schedulepage.Exists)
@@ -87,8 +83,8 @@ namespace welvizo.tvshowschedulesite
                         scheduleCQWP.ServerTemplate = Convert.ToString((int)(scheduleList.Type), CultureInfo.InvariantCulture);
                         scheduleCQWP.CommonViewFields = "Air_x0020_Date,AirDate;Episode_x0020_Number,Episode;Season_x0020_Number,Season";
 
-                        scheduleCQWP.ItemStyle = cstyle;
-                        scheduleCQWP.FilterField1 = thisweb.Lists[clist].Fields["Title"].Id.ToString("B");
+                        scheduleCQWP.ItemStyle = "Schedule";
+                        scheduleCQWP.FilterField1 = thisweb.Lists["Schedule"].Fields["Title"].Id.ToString("B");
                         scheduleCQWP.Filter1ChainingOperator = ContentByQueryWebPart.FilterChainingOperator.Or;
                         scheduleCQWP.FilterOperator1 = ContentByQueryWebPart.FilterFieldQueryOperator.Contains;
                         scheduleCQWP.Filter2ChainingOperator = ContentByQueryWebPart.FilterChainingOperator.And;
