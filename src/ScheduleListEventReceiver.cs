@@ -34,8 +34,7 @@ namespace welvizo.tvshowschedulesite
                 //Get PublishingWeb
                 PublishingWeb pw = PublishingWeb.GetPublishingWeb(thisweb);
                 //Get list template
-                SPListTemplateCollection scheduleTemplate = thisweb.Site.RootWeb.ListTemplates;
-                SPListTemplate scheduleList = scheduleTemplate["Schedule"];
+                SPListTemplate scheduleTemplate = thisweb.Site.RootWeb.ListTemplates["Schedule"];
 
                 //Get publishing pages
                 PublishingPageCollection ppc = pw.GetPublishingPages();
@@ -80,7 +79,7 @@ namespace welvizo.tvshowschedulesite
 
                         //Setting it to an empty string includes all child sites
                         scheduleCQWP.BaseType = string.Empty;
-                        scheduleCQWP.ServerTemplate = Convert.ToString((int)(scheduleList.Type), CultureInfo.InvariantCulture);
+                        scheduleCQWP.ServerTemplate = Convert.ToString((int)(scheduleTemplate.Type), CultureInfo.InvariantCulture);
                         scheduleCQWP.CommonViewFields = "Air_x0020_Date,AirDate;Episode_x0020_Number,Episode;Season_x0020_Number,Season";
 
                         scheduleCQWP.ItemStyle = "Schedule";
