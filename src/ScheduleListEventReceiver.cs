@@ -31,6 +31,9 @@ namespace welvizo.tvshowschedulesite
             pagename = Regex.Replace(pagename, "[~\"#%&*:<>?/\\\\{|}]", "");
             using (SPWeb thisweb = properties.OpenWeb())
             {
+                if (thisweb.GetFile("Pages/" + pagename + ".aspx").Exists)
+                    return;
+
                 //Get PublishingWeb
                 PublishingWeb pw = PublishingWeb.GetPublishingWeb(thisweb);
                 //Get list template
@@ -48,9 +51,6 @@ namespace welvizo.tvshowschedulesite
                     if (templayout.Title == "Blank Web Part Page")
                         ppl = templayout;
                 }
-
-                if (thisweb.GetFile("Pages/" + pagename + ".aspx").Exists)
-                    return;
 
                 //Add page
                 PublishingPage page = ppc.Add(pagename + ".aspx", ppl);
